@@ -2,7 +2,6 @@ using System;
 using System.Security.Cryptography;
 using MediaBrowser;
 using MediaBrowserWS.Service.Classes;
-using MediaBrowserWS.Service.Classes.NetworkAbstraction;
 using Microsoft.Ajax.Samples;
 using System.ServiceModel;
 using System.ServiceModel.Channels;

@@ -22,7 +22,6 @@ using MediaBrowserWS.Logging;
 using MediaBrowserWS.Service.Enums;
 using MediaBrowserWS.Service.Classes;
 using MediaBrowserWS.Code;
-using MediaBrowserWS.Service.Helpers;
 using System.Xml.Linq;
 using System.Net;
 
@@ -423,15 +422,17 @@ namespace MediaBrowserWS.Service
         {
             _host = new WebServiceHost(this, uri);
 
+            //web pages and images as simple web services
+            //added before the base address's endpoint: under Mono an endpoint below one that is
+            //already open shares its listener, and that endpoint then answers for both
+            _host.AddServiceEndpoint(typeof(IWebPageService), new WebHttpBinding(), "web").Behaviors.Add(new WebHttpBehavior());
+            _host.AddServiceEndpoint(typeof(IDirectImages), new WebHttpBinding(), "directimage").Behaviors.Add(new WebHttpBehavior());
+
             //custom binding with JSONP
             //usage: http://localhost:8080/?callback=your_js_func_name
             JSONPBindingElement jsonpBindingElement = new JSONPBindingElement();
             CustomBinding jsonpCustomBinding = new CustomBinding(jsonpBindingElement, new HttpTransportBindingElement() { ManualAddressing = true });
             _host.AddServiceEndpoint(typeof(IMediaBrowserService), jsonpCustomBinding, string.Empty).Behaviors.Add(new WebHttpBehavior());
-
-            //web pages and images as simple web services
-            _host.AddServiceEndpoint(typeof(IWebPageService), new WebHttpBinding(), "web").Behaviors.Add(new WebHttpBehavior());
-            _host.AddServiceEndpoint(typeof(IDirectImages), new WebHttpBinding(), "directimage").Behaviors.Add(new WebHttpBehavior());
 
             _host.Open();
             _controller = new WebServicePlaybackController();

@@ -13,8 +13,8 @@ namespace MediaBrowserWS.Service.Classes
     /// BasicCollectionItem where a BasicItem is declared.
     /// </summary>
     [DataContract]
-    [ServiceKnownType(typeof(MetadataItem))]
-    [ServiceKnownType(typeof(BasicCollectionItem))]
+    [KnownType(typeof(MetadataItem))]
+    [KnownType(typeof(BasicCollectionItem))]
     public class BasicItem 
     {
         public BasicItem()
@@ -28,7 +28,7 @@ namespace MediaBrowserWS.Service.Classes
             // class named Movie gives MediaTypes.Movie; any other name gives default(MediaTypes).
             Type = TypeName.ToEnum<MediaTypes>();
             //A trap for all folders that don't derive from MB.Library.Entities.Folder
-            if (Type == MediaTypes.None && item is MediaBrowser.Library.Entities.Folder)
+            if (Type == MediaTypes.Unkown && item is MediaBrowser.Library.Entities.Folder)
             {
                 Type = MediaTypes.Folder;
             }

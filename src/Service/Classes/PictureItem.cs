@@ -3,7 +3,6 @@ using System.IO;
 using System.Web;
 using System.ServiceModel;
 using System.ServiceModel.Web;
-using MediaBrowserWS.Service.Contracts;
 using MediaBrowserWS.Service.Enums;
 using MediaBrowser.Library.Entities;
 using MediaBrowser.Library.ImageManagement;
@@ -167,7 +166,6 @@ namespace MediaBrowserWS.Service.Classes
             }
         }
 
-        [DataMember]
         public Stream PictureStream { get; set; }
         [DataMember]
         public String FileExtension { get; set; }

@@ -17,7 +17,13 @@ namespace MediaBrowserWS.Service.Classes {
         /// <summary>
         /// Set in dwFlags to send the key release rather than the press.
         /// </summary>
-        public const uint KEY_UP = 2;
+        public const uint KEYEVENTF_KEYUP = 2;
+
+        // Virtual-key codes of the modifier keys.
+        public const ushort VK_SHIFT = 0x10;
+        public const ushort VK_CONTROL = 0x11;
+        public const ushort VK_MENU = 0x12;
+        public const ushort VK_LWIN = 0x5B;
         
         /// <summary>
         /// The union starts at offset 4, matching the 32-bit INPUT layout.

@@ -48,7 +48,7 @@ namespace MediaBrowserWS.Tests
             Directory.CreateDirectory(Path.Combine(alpha, "trailers"));
             Directory.CreateDirectory(Path.Combine(media, "Movies", "Beta"));
             Directory.CreateDirectory(Path.Combine(media, "Shows"));
-            foreach (string video in new[] { "Movies/Alpha/alpha1.mkv", "Movies/Alpha/alpha2.mkv", "Movies/Alpha/trailers/teaser.mp4", "Movies/Beta/beta.avi", "loose.mp4" })
+            foreach (string video in new[] { "Movies/Alpha/alpha1.mkv", "Movies/Alpha/alpha2.mkv", "Movies/Alpha/trailers/teaser_1.mp4", "Movies/Beta/beta.avi", "loose.mp4" })
             {
                 File.WriteAllText(Path.Combine(media, video), string.Empty);
             }

@@ -85,26 +85,25 @@ namespace MediaBrowserWS.Tests
                 Assert.Equal(new Size(200, 300), resized.Size);
             }
             Assert.True(File.Exists(Path.Combine(AddInFixture.Home, "WebServiceImageResizeCache", "200x300." + alpha + ".PrimaryImage.jpg")));
+
+            Assert.Equal(System.Net.HttpStatusCode.OK, addIn.Send("/directimage/?id=" + AddInFixture.Find("Beta").Id + "&imagetype=PrimaryImage").StatusCode);
+            Assert.Equal(System.Net.HttpStatusCode.OK, addIn.Send("/directimage/?id=" + Unknown + "&imagetype=PrimaryImage").StatusCode);
         }
 
         [Theory]
         [InlineData(400, 600, 1000, 300, "200x300")]    // only the height is over
         [InlineData(800, 200, 400, 1000, "400x100")]    // only the width is over
-        [InlineData(400, 600, 100, 100, "66x100")]      // both over, taller than 4:3: fits the height
-        [InlineData(2000, 1000, 800, 600, "800x400")]   // both over, wider than 4:3: fits the width
+        [InlineData(400, 600, 100, 100, "66x100")]      // both over, taller than the bounds: fits the height
+        [InlineData(2000, 1000, 800, 600, "800x400")]   // both over, wider than the bounds: fits the width
+        [InlineData(1000, 1000, 200, 800, "200x200")]   // both over, wider than narrow tall bounds
         [InlineData(400, 600, 0, 1000, "original")]     // within bounds, 0 meaning no bound
-        [InlineData(400, 600, 400, 300, "throws")]      // one side over, the other exactly at its bound
+        [InlineData(400, 600, 400, 300, "200x300")]     // one side over, the other exactly at its bound
         public void ResizeImageFitsWithinTheBounds(int width, int height, int maxWidth, int maxHeight, string expected)
         {
             string file = Path.Combine(addIn.Root, string.Format("{0}x{1}-{2}x{3}.png", width, height, maxWidth, maxHeight));
             AddInFixture.MakeImage(file, width, height);
             PictureItem item = new PictureItem(AddInFixture.Find("Beta"), ImageTypes.PrimaryImage, 0, 0);
 
-            if (expected == "throws")
-            {
-                Assert.Throws<Exception>(() => item.ResizeImage(file, ImageTypes.PrimaryImage, maxWidth, maxHeight));
-                return;
-            }
             string result = item.ResizeImage(file, ImageTypes.PrimaryImage, maxWidth, maxHeight);
             if (expected == "original")
             {

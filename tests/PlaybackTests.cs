@@ -1,6 +1,10 @@
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using MediaBrowser.Library.Entities;
+using MediaBrowserWS.Service.Classes;
 using MediaBrowserWS.Service.Enums;
 using Microsoft.MediaCenter.Hosting;
 using Newtonsoft.Json.Linq;
@@ -52,10 +56,37 @@ namespace MediaBrowserWS.Tests
         }
 
         [Fact]
+        public void NowPlayingWaitEndsOnAProgressEventFromTheHostsThread()
+        {
+            AddInHost host = addIn.NewHost();
+            Task<string> waiting = Task.Run(() => addIn.Get("/nowplaying?wait=true"));
+            Thread.Sleep(1000);
+            host.MediaCenterEnvironment.PlayMedia(Microsoft.MediaCenter.MediaType.Video, AddInFixture.Find("loose").Path, false);
+
+            WebServicePlaybackController player = new WebServicePlaybackController();
+            Stopwatch clock = Stopwatch.StartNew();
+            AddInFixture.WaitFor(() => { player.ReAttach(); return waiting.IsCompleted; });
+            Assert.True(clock.Elapsed < System.TimeSpan.FromSeconds(10));
+            Assert.Equal("loose", (string)JToken.Parse(waiting.Result)["Title"]);
+        }
+
+        [Fact]
+        public void NowPlayingReadsAPlaylistWithNoMatchingEntryAndAWholeMinuteDuration()
+        {
+            AddInHost host = addIn.NewHost();
+            addIn.Post("/playtrailer", "{\"source\": \"x\", \"url\": \"" + Path.Combine(addIn.Root, "list.wpl") + "\"}");
+            Assert.Equal("list", (string)addIn.Json("/nowplaying?wait=false")["Title"]);
+
+            addIn.Post("/playtrailer", "{\"source\": \"x\", \"url\": \"" + Path.Combine(addIn.Root, "ninety.mkv") + "\"}");
+            host.MediaCenterEnvironment.MediaExperience.MediaMetadata["Duration"] = "01:30:00";
+            Assert.Equal("01:30:00", (string)addIn.Json("/nowplaying?wait=false")["TotalTime"]);
+        }
+
+        [Fact]
         public void TrailersComeFromTheTitlePageAndTheMovieFolderThenFromTheCache()
         {
             BaseItem alpha = AddInFixture.Find("Alpha");
-            string expected = "H.264 480p IMDB-Mobile http://trailers.example/a.mp4|  LOCAL " + alpha.Id + "_teaser";
+            string expected = "H.264 480p IMDB-Mobile http://trailers.example/a.mp4|  LOCAL " + alpha.Id + "_teaser_1";
             Assert.Equal(expected, Trailers(alpha));
             Assert.True(File.Exists(Path.Combine(AddInFixture.Home, "TrailersCache", alpha.Id + ".xml")));
 
@@ -74,7 +105,7 @@ namespace MediaBrowserWS.Tests
         {
             AddInHost host = addIn.NewHost();
             Movie alpha = (Movie)AddInFixture.Find("Alpha");
-            addIn.Post("/playtrailer", "{\"source\": \"LOCAL\", \"url\": \"" + alpha.Id + "_teaser\"}");
+            addIn.Post("/playtrailer", "{\"source\": \"LOCAL\", \"url\": \"" + alpha.Id + "_teaser_1\"}");
             Assert.Equal(alpha.TrailerFiles, host.MediaCenterEnvironment.MediaExperience.Playlist);
 
             addIn.Post("/playtrailer", "{\"source\": \"IMDB-Mobile\", \"url\": \"http://trailers.example/a.mp4\"}");

@@ -1,5 +1,8 @@
+using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using MediaBrowserWS.Logging;
 using Xunit;
 
 namespace MediaBrowserWS.Tests
@@ -25,6 +28,24 @@ namespace MediaBrowserWS.Tests
             Assert.Contains("<Log>true</Log>", File.ReadAllText(Path.Combine(AddInFixture.Home, "WebServiceSettings.xml")));
             AddInFixture.WaitFor(() => Directory.GetFiles(Path.Combine(AddInFixture.Home, "Log"), "*.txt").Any(log => File.ReadAllText(log).Contains("Success loading service")));
             Assert.True(addIn.Launch.IsAlive);
+        }
+
+        [Fact]
+        public void LoggingGoesOnPastALockedFileAndWritesBracesAsTheyAre()
+        {
+            string marker = Guid.NewGuid().ToString();
+            Logger.Instance.LogMessage("first {0}", marker);
+            string log = null;
+            AddInFixture.WaitFor(() => (log = Directory.GetFiles(Path.Combine(AddInFixture.Home, "Log"), "*.txt").FirstOrDefault(file => File.ReadAllText(file).Contains(marker))) != null);
+
+            using (new FileStream(log, FileMode.Append, FileAccess.Write, FileShare.None))
+            {
+                Logger.Instance.LogMessage("while locked");
+                Thread.Sleep(500);
+            }
+            Logger.Instance.LogMessage("a {brace} " + marker);
+            Logger.Instance.LogMessage("after " + marker);
+            AddInFixture.WaitFor(() => File.ReadAllText(log).Contains("a {brace} " + marker) && File.ReadAllText(log).Contains("after " + marker));
         }
 
         [Fact]

@@ -57,11 +57,19 @@ namespace MediaBrowserWS.Logging
                             }
                             catch (Exception)
                             {
-                                throw new ApplicationException("Log file locked");
+                                // The entry is dropped: a throw on a pool thread would end the process.
+                                return;
                             }
-                            // message is a composite format string, so literal braces must be
-                            // doubled or String.Format throws.
-                            writer.WriteLine(DateTime.Now.ToString() + ": " + String.Format(message, stringFormatArgs));
+                            try
+                            {
+                                writer.WriteLine(DateTime.Now.ToString() + ": " + String.Format(message, stringFormatArgs));
+                            }
+                            catch (FormatException)
+                            {
+                                // message is not a valid composite format string for its arguments,
+                                // e.g. an exception message with braces: it is written as it is.
+                                writer.WriteLine(DateTime.Now.ToString() + ": " + message);
+                            }
                             writer.Flush();
                             writer.Close();
                         }

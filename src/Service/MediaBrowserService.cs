@@ -320,7 +320,8 @@ namespace MediaBrowserWS.Service
                 {
                     if (trailer.source == _localTrailerSource && !String.IsNullOrEmpty(trailer.url) && trailer.url.Contains("_"))
                     {
-                        string[] urls = trailer.url.Split(new string[] { "_" }, StringSplitOptions.RemoveEmptyEntries);
+                        // Split at the first underscore only: the trailer's name may hold more.
+                        string[] urls = trailer.url.Split(new string[] { "_" }, 2, StringSplitOptions.RemoveEmptyEntries);
                         if (urls.Length == 2)
                         {
                             Guid id = new Guid(urls[0]);
@@ -414,6 +415,11 @@ namespace MediaBrowserWS.Service
         public Stream GetDirectImage(Guid id, ImageTypes imageType, int maxHeight, int maxWidth)
         {
             PictureItem pic = GetImage(id, imageType, maxHeight, maxWidth);
+            if (pic == null || pic.PictureStream == null)
+            {
+                // An unknown id, or no image that could be loaded: an empty reply.
+                return null;
+            }
             WebOperationContext.Current.OutgoingResponse.ContentType = GetContentType(pic.FileExtension);
             return pic.PictureStream;
         }

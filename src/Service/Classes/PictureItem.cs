@@ -109,21 +109,21 @@ namespace MediaBrowserWS.Service.Classes
                 int height;
                 // Only the height is over: fit to it, e.g. 800x1200 with max 1000x600 gives
                 // 400x600 (integer division truncates).
-                if (img.Height >= maxHeight && img.Width < maxWidth)
+                if (img.Height >= maxHeight && img.Width <= maxWidth)
                 {
                     height = maxHeight;
                     width = img.Width * maxHeight / img.Height;
                 }
-                else if (img.Width >= maxWidth && img.Height < maxHeight)
+                else if (img.Width >= maxWidth && img.Height <= maxHeight)
                 {
                     width = maxWidth;
                     height = img.Height * maxWidth / img.Width;
                 }
                 else if (img.Width > maxWidth && img.Height > maxHeight)
                 {
-                    // Both over: taller than 4:3 fits by height, otherwise by width, e.g.
-                    // 2000x1000 with max 800x600 has ratio 0.5, giving 800x400.
-                    if (((double)img.Height / img.Width) > 0.75)
+                    // Both over: taller than the bounds fits by height, otherwise by width, e.g.
+                    // 2000x1000 with max 800x600 has ratio 0.5 against 0.75, giving 800x400.
+                    if (((double)img.Height / img.Width) > ((double)maxHeight / maxWidth))
                     {
                         height = maxHeight;
                         width = img.Width * maxHeight / img.Height;
@@ -136,8 +136,7 @@ namespace MediaBrowserWS.Service.Classes
                 }
                 else
                 {
-                    // Reached when one side is over its bound and the other equals its bound
-                    // exactly.
+                    // Not reached: one side is over its bound, so a branch above matches.
                     throw new Exception("Image resizing not handled properly");
                 }
                 // Cache key is size, item id and image type; an existing file with that name is
@@ -147,10 +146,12 @@ namespace MediaBrowserWS.Service.Classes
                 if (!File.Exists(resultFile))
                 {
                     Image newImg = img.GetThumbnailImage(width,height,null,IntPtr.Zero);
-                    newImg.Save(resultFile);
+                    // In the original's format, which FileExtension reports.
+                    newImg.Save(resultFile, img.RawFormat);
                     newImg.Dispose();
                 }
             }
+            img.Dispose();
             return resultFile;
         }
 

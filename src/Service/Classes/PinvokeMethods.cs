@@ -7,10 +7,10 @@ namespace MediaBrowserWS.Service.Classes {
         /// cbSize must be the size of the struct passed; SendInput returns 0 and sends nothing when
         /// it differs.
         /// </summary>
-        [DllImport("user32.dll")]
+        [DllImport("user32.dll", SetLastError = true)]
         public static extern uint SendInput(uint nInputs, ref TOTALINPUT pInputs, int cbSize);
 
-        [DllImport("user32.dll")]
+        [DllImport("user32.dll", SetLastError = true)]
         public static extern uint SendInput(uint nInputs, ref TOTALINPUT64 pInputs, int cbSize);
 
         public const int INPUT_KEYBOARD = 1;

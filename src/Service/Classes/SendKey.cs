@@ -13,6 +13,7 @@ namespace MediaBrowserWS.Service.Classes
     public class SendKey
     {
         private static System.Collections.Generic.Dictionary<SpecialKeys, ushort> _specialKeysDicationary;
+        private static readonly object _specialKeysLockObj = new object();
         /// <summary>
         /// Built on first use. Windows maps to the left Windows key.
         /// </summary>
@@ -20,9 +21,13 @@ namespace MediaBrowserWS.Service.Classes
         {
             get
             {
-                if (_specialKeysDicationary == null)
+                // Locked so that no thread reads the table while another fills it.
+                lock (_specialKeysLockObj)
                 {
-                    InitialiseSpecialKeyDictionary();
+                    if (_specialKeysDicationary == null)
+                    {
+                        InitialiseSpecialKeyDictionary();
+                    }
                 }
 
                 return _specialKeysDicationary;

@@ -57,13 +57,18 @@ namespace MediaBrowserWS.Service.Classes
         /// Built on first use through Keys.
         /// </summary>
         private static Dictionary<CommandTypes, SendKey> _keys = null;
+        private static readonly object _keysLockObj = new object();
         private static Dictionary<CommandTypes, SendKey> Keys
         {
             get
             {
-                if (_keys == null)
+                // Locked so that no thread reads the map while another fills it.
+                lock (_keysLockObj)
                 {
-                    Initialise();
+                    if (_keys == null)
+                    {
+                        Initialise();
+                    }
                 }
                 return _keys;
             }

@@ -17,7 +17,7 @@ namespace MediaBrowserWS.Service.Classes
 {
     public class WebServicePlaybackController : PlaybackController
     {
-        private static Dictionary<string, Guid> _dirCache;
+        private static volatile Dictionary<string, Guid> _dirCache;
         /// <summary>
         /// Maps each media file path to its library item Id, so a playing file can be matched to an
         /// item. It is built once, on first use.
@@ -40,9 +40,11 @@ namespace MediaBrowserWS.Service.Classes
                 {
                     if (_dirCache == null)
                     {
-                        _dirCache = new Dictionary<string, Guid>();
+                        // Filled before it is published, so a reader never sees it half built.
+                        var dirCache = new Dictionary<string, Guid>();
                         var rootFolder = Kernel.Instance.RootFolder;
-                        ItemCacheRecursive(rootFolder);
+                        ItemCacheRecursive(rootFolder, dirCache);
+                        _dirCache = dirCache;
                     }
                 }
             }
@@ -67,10 +69,9 @@ namespace MediaBrowserWS.Service.Classes
         private static readonly object _dirCacheLockObj = new object();
 
         /// <summary>
-        /// ThreadStatic gives every thread its own copy of this flag, each starting false.
+        /// Shared by all threads: progress events set it on the player's thread.
         /// </summary>
-        [ThreadStatic]
-        static bool updated = false;
+        static volatile bool updated = false;
 
         /// <summary>
         /// With waitForUpdate, this polls every 10 ms for up to 20 seconds for a progress event
@@ -149,8 +150,8 @@ namespace MediaBrowserWS.Service.Classes
                                     if (uri.Contains(".wpl"))
                                     {
                                         // For a playlist, use the path of the entry whose file
-                                        // name matches the title.
-                                        uri = GetFileLocationFromWpl(uri, title);
+                                        // name matches the title; with none, no item is looked up.
+                                        uri = GetFileLocationFromWpl(uri, title) ?? string.Empty;
                                     }
 
                                     uri = uri.Replace("/", "\\");
@@ -164,7 +165,7 @@ namespace MediaBrowserWS.Service.Classes
                                 }
 
                                 var duration = GetMetadata<TimeSpan>(Enums.MediaMetadataTypes.Duration);
-                                if (duration.Seconds > 0)
+                                if (duration > TimeSpan.Zero)
                                 {
                                     _nowPlaying.Total = duration;
                                 }
@@ -260,7 +261,7 @@ namespace MediaBrowserWS.Service.Classes
         /// Walks the library depth-first, recording every file of every Media item. A file listed
         /// by two items keeps the Id of the later one.
         /// </summary>
-        private static BaseItem ItemCacheRecursive(Folder folder)
+        private static BaseItem ItemCacheRecursive(Folder folder, Dictionary<string, Guid> dirCache)
         {
             BaseItem retVal = null;
 
@@ -273,13 +274,13 @@ namespace MediaBrowserWS.Service.Classes
                         var media = item as Media;
                         foreach (string file in media.Files)
                         {
-                            _dirCache[file] = media.Id;
+                            dirCache[file] = media.Id;
                         }
                     }
 
                     if (item is Folder)
                     {
-                        retVal = ItemCacheRecursive(item as Folder);
+                        retVal = ItemCacheRecursive(item as Folder, dirCache);
                         if (retVal != null)
                         {
                             break;

@@ -35,6 +35,8 @@ namespace MediaBrowserWS.Tests
         {
             string marker = Guid.NewGuid().ToString();
             Logger.Instance.LogMessage("first {0}", marker);
+            // The logger drops an entry that it cannot write while the file is read here.
+            Thread.Sleep(1000);
             string log = null;
             AddInFixture.WaitFor(() => (log = Directory.GetFiles(Path.Combine(AddInFixture.Home, "Log"), "*.txt").FirstOrDefault(file => File.ReadAllText(file).Contains(marker))) != null);
 
@@ -45,6 +47,7 @@ namespace MediaBrowserWS.Tests
             }
             Logger.Instance.LogMessage("a {brace} " + marker);
             Logger.Instance.LogMessage("after " + marker);
+            Thread.Sleep(1000);
             AddInFixture.WaitFor(() => File.ReadAllText(log).Contains("a {brace} " + marker) && File.ReadAllText(log).Contains("after " + marker));
         }
 

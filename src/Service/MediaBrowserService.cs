@@ -132,8 +132,7 @@ namespace MediaBrowserWS.Service
 
         public NowPlayingItem GetNowPlaying(bool waitForUpdate)
         {
-            NowPlayingItem item = Controller.GetNowPlaying(waitForUpdate);
-            return item;
+            return Controller.GetNowPlaying(waitForUpdate);
         }
 
         public BasicItem GetItem(Guid id)
@@ -177,14 +176,13 @@ namespace MediaBrowserWS.Service
 
         public BasicCollectionItem GetCollection(Guid id)
         {
-            BasicCollectionItem rel = null;
+            BasicCollectionItem item = null;
             try
             {
                 BaseItem mbItem = MediaBrowser.Library.Kernel.Instance.ItemRepository.RetrieveItem(id);
                 if (mbItem != null)
                 {
-                    BasicCollectionItem item = new BasicCollectionItem(mbItem);
-                    rel = item;
+                    item = new BasicCollectionItem(mbItem);
                 }
             }
             catch (Exception ex)
@@ -192,7 +190,7 @@ namespace MediaBrowserWS.Service
                 LogMessage("Error getting collection '{0}'; ERROR:'{1}'", id, ex.Message);
             }
 
-            return rel;
+            return item;
         }
 
         public void SendCommand(CommandTypes command)
@@ -282,12 +280,12 @@ namespace MediaBrowserWS.Service
             try
             {
                 XDocument doc = XDocument.Load(fileInfo.FullName);
-                IEnumerable<TrailerInfo> items = doc.Descendants("TrailerInfo").Select(bob => new TrailerInfo()
+                IEnumerable<TrailerInfo> items = doc.Descendants("TrailerInfo").Select(element => new TrailerInfo()
                 {
-                    format = bob.Element("format").Value,
-                    resolution = bob.Element("resolution").Value,
-                    source = bob.Element("source").Value,
-                    url = bob.Element("url").Value
+                    format = element.Element("format").Value,
+                    resolution = element.Element("resolution").Value,
+                    source = element.Element("source").Value,
+                    url = element.Element("url").Value
                 });
                 trailers.AddRange(items);
             }
@@ -453,11 +451,11 @@ namespace MediaBrowserWS.Service
             return collection;
         }
 
-        MediaCollection GetCollectionFromDirectory(string p)
+        MediaCollection GetCollectionFromDirectory(string path)
         {
             MediaCollection collection = new MediaCollection();
 
-            DirectoryInfo dir = new DirectoryInfo(p);
+            DirectoryInfo dir = new DirectoryInfo(path);
             FileInfo[] files = dir.GetFiles();
 
             IEnumerable<FileInfo> filteredFiles = files.Where(o => Helper.IsVideo(o.FullName));
@@ -510,11 +508,11 @@ namespace MediaBrowserWS.Service
         IEnumerable<TrailerInfo> ScrapeImdbMobile(string imdbId)
         {
             List<TrailerInfo> retVal = new List<TrailerInfo>();
-            string mbileUrl = string.Format("http://m.imdb.com/title/{0}", imdbId);
+            string mobileUrl = string.Format("http://m.imdb.com/title/{0}", imdbId);
             string page = string.Empty;
             try
             {
-                WebRequest request = HttpWebRequest.Create(mbileUrl);
+                WebRequest request = HttpWebRequest.Create(mobileUrl);
                 using (WebResponse response = request.GetResponse())
                 {
                     if (response != null)

@@ -87,7 +87,7 @@ namespace MediaBrowserWS.Service.Classes
             {
                 // Converts by member name, so both enums need matching names for every Media
                 // Center play state.
-                State = ((string)value.ToString()).ToEnum<Service.Enums.PlayState>();
+                State = value.ToString().ToEnum<Service.Enums.PlayState>();
             }
         }
 

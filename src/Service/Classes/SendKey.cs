@@ -12,7 +12,7 @@ namespace MediaBrowserWS.Service.Classes
     /// </summary>
     public class SendKey
     {
-        private static System.Collections.Generic.Dictionary<SpecialKeys, ushort> _specialKeysDicationary;
+        private static System.Collections.Generic.Dictionary<SpecialKeys, ushort> _specialKeysDictionary;
         private static readonly object _specialKeysLockObj = new object();
         /// <summary>
         /// Built on first use. Windows maps to the left Windows key.
@@ -24,23 +24,23 @@ namespace MediaBrowserWS.Service.Classes
                 // Locked so that no thread reads the table while another fills it.
                 lock (_specialKeysLockObj)
                 {
-                    if (_specialKeysDicationary == null)
+                    if (_specialKeysDictionary == null)
                     {
                         InitialiseSpecialKeyDictionary();
                     }
                 }
 
-                return _specialKeysDicationary;
+                return _specialKeysDictionary;
             }
         }
 
         private static void InitialiseSpecialKeyDictionary()
         {
-            _specialKeysDicationary = new System.Collections.Generic.Dictionary<SpecialKeys, ushort>();
-            _specialKeysDicationary.Add(SpecialKeys.Alt, PinvokeMethods.VK_MENU);
-            _specialKeysDicationary.Add(SpecialKeys.Control, PinvokeMethods.VK_CONTROL);
-            _specialKeysDicationary.Add(SpecialKeys.Shift, PinvokeMethods.VK_SHIFT);
-            _specialKeysDicationary.Add(SpecialKeys.Windows, PinvokeMethods.VK_LWIN);
+            _specialKeysDictionary = new System.Collections.Generic.Dictionary<SpecialKeys, ushort>();
+            _specialKeysDictionary.Add(SpecialKeys.Alt, PinvokeMethods.VK_MENU);
+            _specialKeysDictionary.Add(SpecialKeys.Control, PinvokeMethods.VK_CONTROL);
+            _specialKeysDictionary.Add(SpecialKeys.Shift, PinvokeMethods.VK_SHIFT);
+            _specialKeysDictionary.Add(SpecialKeys.Windows, PinvokeMethods.VK_LWIN);
         }
 
         private ushort key;
@@ -187,10 +187,10 @@ namespace MediaBrowserWS.Service.Classes
             structInput.ki.wVk = key;
 
             //Actually do an event
-            uint nOos = PinvokeMethods.SendInput(1, ref structInput, Marshal.SizeOf(structInput));
+            uint eventsInserted = PinvokeMethods.SendInput(1, ref structInput, Marshal.SizeOf(structInput));
 
-            //If nOoS == 0 then SendInput failed
-            if (nOos != 1)
+            //If eventsInserted is not 1 then SendInput failed
+            if (eventsInserted != 1)
             {
                 Logger.Instance.LogMessage("Error sending key; ERROR: {0}", new System.ComponentModel.Win32Exception(Marshal.GetLastWin32Error()).Message);
             }
@@ -203,10 +203,10 @@ namespace MediaBrowserWS.Service.Classes
             structInput.ki.wVk = key;
 
             //Actually do an event
-            uint nOos = PinvokeMethods.SendInput(1, ref structInput, Marshal.SizeOf(structInput));
+            uint eventsInserted = PinvokeMethods.SendInput(1, ref structInput, Marshal.SizeOf(structInput));
 
-            //If nOoS == 0 then SendInput failed
-            if (nOos != 1)
+            //If eventsInserted is not 1 then SendInput failed
+            if (eventsInserted != 1)
             {
                 // log the error
                 Logger.Instance.LogMessage("Error sending key; ERROR: {0}", new System.ComponentModel.Win32Exception(Marshal.GetLastWin32Error()).Message);
